@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -130,15 +129,15 @@ namespace WhackAMole
     {
       // Seconds is only the 0-59 part of the elapsed time, so comparisons against lastSecond reset
       // after a minute.
-      currentSecond = gameTime.TotalRealTime.Seconds;
+      currentSecond = gameTime.TotalGameTime.Seconds;
       
-      if (gameTime.TotalRealTime.Seconds > 0 && ((lastSecond + 1) <= currentSecond))
+      if (gameTime.TotalGameTime.Seconds > 0 && ((lastSecond + 1) <= currentSecond))
       {
         lastSecond = currentSecond;
         ((Game1)Game).TimeLeft(totalSeconds--);
         // Score per elapsed second. Ten points after eight seconds gives 1.25, which counts as the
         // fastest tier.
-        percent = (float)((Game1)Game).GetScore / gameTime.TotalRealTime.Seconds;
+        percent = (float)((Game1)Game).GetScore / gameTime.TotalGameTime.Seconds;
         // Once speed reaches -5 or lower, difficulty stops rising, but it also stops easing.
         if (movingSpeed <= -5)
         {
@@ -225,7 +224,7 @@ namespace WhackAMole
     // lower an enemy when the user bangs it down or the mole stays out too long...
     protected void UpdateSprites(GameTime gameTime)
     {
-      currentMilliseconds = gameTime.TotalRealTime.TotalMilliseconds;
+      currentMilliseconds = gameTime.TotalGameTime.TotalMilliseconds;
 
       for (int i = 0; i < spriteList.Count; i++)
       {
@@ -329,9 +328,7 @@ namespace WhackAMole
     {
       // FrontToBack means higher layer depths draw on top. Holes use 0.7, but the top hole uses
       // 0.55 so moles at 0.5 and 0.69 sit under or over the rims as set below.
-      spriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-          SpriteSortMode.FrontToBack,
-          SaveStateMode.None);
+      spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
 
 
       spriteBatch.Draw(leftHole,
@@ -441,7 +438,7 @@ namespace WhackAMole
         // toward the -20 mark and then turns back.
         spriteList.Add(
             new AutomatedSprite(
-                Game.Content.Load<Texture2D>(@"images\mole-party-mole"),
+                Game.Content.Load<Texture2D>(@"Images\mole-party-mole"),
                 new Vector2(350, 470),
                 speed,
                 1.0f,
@@ -458,7 +455,7 @@ namespace WhackAMole
         
         spriteList.Add(
             new AutomatedSprite(
-                Game.Content.Load<Texture2D>(@"images\mole-close"),
+                Game.Content.Load<Texture2D>(@"Images\mole-close"),
                 new Vector2(410, 210),
                 speed,
                 0.48f,
@@ -474,7 +471,7 @@ namespace WhackAMole
       {
         spriteList.Add(
             new AutomatedSprite(
-                Game.Content.Load<Texture2D>(@"images\mole-arms-out"),
+                Game.Content.Load<Texture2D>(@"Images\mole-arms-out"),
                 new Vector2(45, 380),
                 speed,
                 0.65f,
@@ -490,7 +487,7 @@ namespace WhackAMole
       {
         spriteList.Add(
             new AutomatedSprite(
-                Game.Content.Load<Texture2D>(@"images\mole-party-mole"),
+                Game.Content.Load<Texture2D>(@"Images\mole-party-mole"),
                 new Vector2(745, 380),
                 speed,
                 0.80f,
