@@ -171,7 +171,7 @@ namespace WhackAMole
             enemySpawnMaxMilliseconds -= 10;
           }
         }
-        else if (percent < .5 && movingSpeed < -.3)
+        else if (percent < .5 && movingSpeed < -.3f)
         {
           // Subtracting a negative slows the rise by 0.1 and resets the spawn window for a player
           // falling behind.
