@@ -66,6 +66,7 @@ namespace WhackAMole
       this.scoreValue = scoreValue;
       this.originalSpawnPoint = originalSpawnPoint;
       this.scale = scale;
+      this.originalScale = scale;
       this.layerDepth = layerDepth;
       this.location = location;
       // Keeps the first position, which later movement never changes.
@@ -81,6 +82,7 @@ namespace WhackAMole
       this.textureImage = textureImage;
       this.position = position;
       this.scale = scale;
+      this.originalScale = scale;
       this.layerDepth = layerDepth;
       // For the impact pictures this is the expiry time in total milliseconds, not a creation
       // time; SpriteManager removes the sprite once real time passes it.

@@ -124,6 +124,14 @@ namespace WhackAMole.Tests
       Assert.InRange(highest, reference - 21, reference - 20.001f);
       Assert.InRange(last, reference + 80.001f, reference + 81);
       Assert.False(HoleTaken(Read<string>(first, "GetLocation")));
+
+      // ResetScale returns a mole to the scale it was made with: 0.48 in the top hole.
+      while (!HoleTaken("top"))
+        Step(16);
+      object top = MoleIn("top");
+      top.GetType().GetMethod("ModifyScale").Invoke(top, new object[] { 0.5f });
+      top.GetType().GetMethod("ResetScale").Invoke(top, null);
+      Assert.Equal(0.48f, Read<float>(top, "scale"));
     }
 
     [Fact]
