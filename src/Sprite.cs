@@ -22,7 +22,7 @@ namespace WhackAMole
     private float layerDepth;
     private Vector2 originalSpawnPoint;
     private string location;
-    private double timeGenerated;
+    private double expiryTime;
     private Vector2 unchangedSpawn;
 
     #region Sprite speed and scale properties
@@ -77,16 +77,15 @@ namespace WhackAMole
     /// This constructor leaves speed, spawn point and location unset. Update logic that reads them
     /// must not be used on sprites built this way.
     /// </summary>
-    public Sprite(Texture2D textureImage, Vector2 position, float scale, float layerDepth, double timeGenerated)
+    public Sprite(Texture2D textureImage, Vector2 position, float scale, float layerDepth, double expiryTime)
     {
       this.textureImage = textureImage;
       this.position = position;
       this.scale = scale;
       this.originalScale = scale;
       this.layerDepth = layerDepth;
-      // For the impact pictures this is the expiry time in total milliseconds, not a creation
-      // time; SpriteManager removes the sprite once real time passes it.
-      this.timeGenerated = timeGenerated;
+      // In total milliseconds; SpriteManager removes the sprite once game time passes it.
+      this.expiryTime = expiryTime;
     }
 
     #endregion
@@ -131,9 +130,9 @@ namespace WhackAMole
     {
       get { return unchangedSpawn; }
     }
-    public double timeGend
+    public double GetExpiryTime
     {
-      get { return timeGenerated; }
+      get { return expiryTime; }
     }
 
     public void ModifyScale(float modifier)

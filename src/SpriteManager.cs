@@ -316,7 +316,7 @@ namespace WhackAMole
       for (int j = 0; j < crashBoxList.Count; j++)
       {
 
-        double timeEnd = crashBoxList[j].timeGend;
+        double timeEnd = crashBoxList[j].GetExpiryTime;
         // Removing inside the index loop skips the element that moves into slot j. It is checked
         // again next frame.
         if (currentMilliseconds > timeEnd)
@@ -500,14 +500,13 @@ namespace WhackAMole
 
     }
     /// <summary>
-    /// The position is where the mole stood when hit. timeGenerated is the moment it expires, not
-    /// the time of the hit.
+    /// The position is where the mole stood when hit; expiryTime is the moment the picture goes.
     /// </summary>
-    public void animateCrashBox(Vector2 position, double timeGenerated)
+    public void animateCrashBox(Vector2 position, double expiryTime)
     {
       int whichCrash = ((Game1)Game).rnd.Next(crashBoxes.Count);
       Texture2D theCrashBox = (Texture2D)crashBoxes[whichCrash];
-      crashBoxList.Add(new CrashBox(theCrashBox, position, 1.0f, 1.0f, timeGenerated));
+      crashBoxList.Add(new CrashBox(theCrashBox, position, 1.0f, 1.0f, expiryTime));
     }
 
 
