@@ -248,8 +248,7 @@ namespace WhackAMole
           // sometimes a taunt plays, with a chance of 26 in 100.
           spriteList.RemoveAt(i);
           spriteLocation[mole.GetLocation] = false;
-          int noiseDone = ((Game1)Game).rnd.Next(100);
-          if (noiseDone <= 25) ((Game1)Game).PlayCue("wam-haha");
+          if (((Game1)Game).rnd.Next(100) <= 25) ((Game1)Game).PlayCue("wam-haha");
           // After RemoveAt(i) the next mole moves into slot i, and continue skips it this frame.
           continue;
         }
@@ -316,10 +315,9 @@ namespace WhackAMole
       for (int j = 0; j < crashBoxList.Count; j++)
       {
 
-        double timeEnd = crashBoxList[j].GetExpiryTime;
         // Removing inside the index loop skips the element that moves into slot j. It is checked
         // again next frame.
-        if (currentMilliseconds > timeEnd)
+        if (currentMilliseconds > crashBoxList[j].GetExpiryTime)
           crashBoxList.RemoveAt(j);
       }
     }
@@ -408,7 +406,6 @@ namespace WhackAMole
     private void SpawnEnemy()
     {
       Vector2 speed = Vector2.Zero;
-      Vector2 position = Vector2.Zero;
       speed.Y = movingSpeed;
 
       // Only free holes are candidates. With none free, whichLocation stays empty and no branch
@@ -416,9 +413,8 @@ namespace WhackAMole
       ArrayList availableLocations = new ArrayList();
       foreach (System.Collections.DictionaryEntry de in spriteLocation)
       {
-        bool value = (bool)de.Value;
-        if (!value)
-          availableLocations.Add((string)de.Key);
+        if (!(bool)de.Value)
+          availableLocations.Add(de.Key);
       }
 
       string whichLocation = "";
